@@ -74,9 +74,9 @@ public class Hook : MonoBehaviour
 
         for (var i = 0; i < lineRenderer.numPositions; i++)
         {
-            // Splits the span into numPositions equal steps, so the last point sits one step short
-            // of currentTargetPos; a point whose ray misses keeps its previous position.
-            var dir = (currentTargetPos - sourcePos) / lineRenderer.numPositions;
+            // Splits the span into numPositions - 1 equal steps, so the last point sits over
+            // currentTargetPos; a point whose ray misses keeps its previous position.
+            var dir = (currentTargetPos - sourcePos) / (lineRenderer.numPositions - 1);
             if (Physics.Raycast(sourcePos + dir * i + 10 * Vector3.up, Vector3.down, out var hit, 100,
                     1 << LayerMask.NameToLayer("Default")))
             {
@@ -161,7 +161,7 @@ public class Hook : MonoBehaviour
 
     public bool IsRetracted()
     {
-        return true;
+        return didRetractPole;
     }
 
     private void Update()

@@ -14,9 +14,8 @@ public class SkidEmitter : MonoBehaviour
 
     private void Update()
     {
-        // Casts 1 unit down from target; the serialized raycastMask is not passed, so all layers
-        // count.
-        if (Physics.Raycast(new Ray(target.position, Vector3.down), out var hit, 1))
+        // Casts 1 unit down from target, against the layers in raycastMask only.
+        if (Physics.Raycast(new Ray(target.position, Vector3.down), out var hit, 1, raycastMask))
         {
             if (!emitter.isEmitting)
             {
