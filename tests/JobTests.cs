@@ -171,8 +171,8 @@ public class JobTests
     public void ShortEffectsPlayAClipFromTheListWithTheCallersSettings()
     {
         var clips = new List<AudioClip> { new AudioClip { name = "a" }, new AudioClip { name = "b" } };
-        AudioManager.Instance.shortEffects.Play(clips, s => s.pitch = 0.9f, false);
-        Assert.Matches("^sound [ab] volume 1.00 pitch 0.90", sounds.ToString());
+        AudioManager.Instance.shortEffects.Play(clips, s => (s.volume, s.pitch) = (0.3f, 0.9f), false);
+        Assert.Matches("^sound [ab] volume 0.30 pitch 0.90", sounds.ToString());
         Assert.Contains(race.game.GetComponent<AudioSource>().clip, clips);
     }
 
