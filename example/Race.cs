@@ -123,10 +123,10 @@ public class Race
         }
     }
 
-    // The digits in order; the middle mark and the restart prompt hold no text.
     public string Digits()
     {
-        return string.Concat(objects.Select(gameObject => gameObject.GetComponent<TextMesh>()?.text));
+        var digits = timer.GetComponent<Timer>();
+        return digits.pos0.text + digits.pos1.text + digits.pos2.text + digits.pos3.text;
     }
 
     private void Send(string message)
