@@ -24,7 +24,7 @@ public class SkidEmitter : MonoBehaviour
 
             // Offset 0.1 along the normal to keep skid particles off the surface.
             transform.position = hit.point + hit.normal * 0.1f;
-            transform.LookAt(transform.forward, hit.normal);
+            transform.LookAt(transform.position + transform.forward, hit.normal);
         }
         else if (emitter.isEmitting)
         {

@@ -88,6 +88,7 @@ public class JobTests
     {
         race.Run(0.1f);
         Assert.Equal(new Vector3(0, 0.1f, 0), race.skid.transform.position);
+        Assert.Equal(Vector3.forward, race.skid.transform.forward);
         Assert.True(race.skid.GetComponent<ParticleSystem>().isEmitting);
         car.position = new Vector3(0, 0.5f, 65);
         race.Run(0.1f);
