@@ -42,7 +42,7 @@ public class CarGame : MonoBehaviour
         if (isStarted)
         {
             var seconds = (int)(Time.time - startTime);
-            timer.SetTex($"{seconds / 60:00}{seconds % 60:00}");
+            timer.SetText($"{seconds / 60:00}{seconds % 60:00}");
         }
 
         timer.SetSlow(Time.timeScale);

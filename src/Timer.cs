@@ -38,7 +38,7 @@ public class Timer : MonoBehaviour {
     /// Needs at least 4 characters; a shorter string throws ArgumentOutOfRangeException. Only the
     /// first four are shown, one per digit.
     /// </summary>
-    public void SetTex (string txt) {
+    public void SetText (string txt) {
         pos0.text = txt.Substring(0, 1);
         pos1.text = txt.Substring(1, 1);
         pos2.text = txt.Substring(2, 1);
